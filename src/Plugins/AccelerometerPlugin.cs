@@ -1,0 +1,101 @@
+using System;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Microsoft.Devices.Sensors;
+using System.Windows.Threading;
+using System.Text;
+
+namespace Quatalia.Plugins
+{
+    public class AccelerometerPlugin : QuataliaPlugin
+    {
+        private Accelerometer accelerometer = null;
+        private int skipSecondStep = 0;
+        private int callbackid;
+
+        public AccelerometerPlugin()
+            : base("Accelerometer")
+        {
+            
+        }
+
+
+        public override void init()
+        {
+            stop();
+        }
+
+
+
+        private void start(int callbackid)
+        {
+            if (accelerometer == null)
+            {
+                accelerometer = new Accelerometer();
+                accelerometer.ReadingChanged += new EventHandler<AccelerometerReadingEventArgs>(accelerometer_ReadingChanged);
+                this.callbackid = callbackid;
+
+                try
+                {
+                    accelerometer.Start();
+                }catch(Exception ex)
+                {
+                    App.showError(ex.Message);
+                    stop();
+                }
+            
+            }
+        }
+
+        void accelerometer_ReadingChanged(object sender, AccelerometerReadingEventArgs e)
+        {
+            skipSecondStep = (skipSecondStep+1)%2;
+
+            if (skipSecondStep == 0)
+            {
+                double x = e.X;
+                double y = e.Y;
+                double z = e.Z;
+
+                StringBuilder sb = new StringBuilder("{X:");
+                sb.Append(x);
+                sb.Append(",Y:").Append(y);
+                sb.Append(",Z:").Append(z);
+                sb.Append("});");
+
+                MainPage.callJavaScript("wp7_quatalia_callcallback", callbackid.ToString(), sb.ToString());
+            }
+        }
+
+        private void stop()
+        {
+            if (accelerometer != null)
+            {
+                accelerometer.ReadingChanged -= accelerometer_ReadingChanged;
+                accelerometer.Stop();
+                accelerometer = null;
+                callbackid = -1;
+            }
+           
+            
+        }
+
+        public override void callFunction(string name, Newtonsoft.Json.Linq.JContainer parameters)
+        {
+
+            if (name == "start")
+            {
+                int callbackid = (int)(parameters as JObject)["callbackid"];
+                start(callbackid);
+            }else if (name == "stop")
+            {
+                stop();
+            }
+        }
+    }
+}
