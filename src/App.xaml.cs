@@ -12,7 +12,6 @@ using System.Windows;
 using System.Windows.Navigation;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
-using Quatalia.Resources;
 using Quatalia.Plugins;
 using System.Collections.Generic;
 
