@@ -318,6 +318,7 @@ namespace Quatalia
 				else if (command == "error")
 				{
 					string error = (string)parameters["error"];
+					App.showError(error);
 				}
 			}
 	        else if (App.Instance.Plugins.ContainsKey(module))
