@@ -60,13 +60,7 @@ namespace Quatalia.Plugins
                 double y = e.Y;
                 double z = e.Z;
 
-                StringBuilder sb = new StringBuilder("{X:");
-                sb.Append(x);
-                sb.Append(",Y:").Append(y);
-                sb.Append(",Z:").Append(z);
-                sb.Append("});");
-
-                MainPage.callJavaScript("wp7_quatalia_callcallback", callbackid.ToString(), sb.ToString());
+                callCallback(callbackid, new JObject(new JProperty("X", x), new JProperty("Y", y), new JProperty("Z", z)));
             }
         }
 
