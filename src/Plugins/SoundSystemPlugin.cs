@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using Newtonsoft.Json;
@@ -15,6 +16,9 @@ namespace Quatalia.Plugins
         private const int INVALID_STREAM = -1;
 
         private Dictionary<int, stream> streams = new Dictionary<int, stream>();
+        private Dictionary<string, SoundEffect> sounds = new Dictionary<string, SoundEffect>();
+        private int nextStreamId = 0;
+        private Timer completionTimer;
 
         public SoundSystemPlugin()
             : base("SoundSystem")
@@ -26,10 +30,13 @@ namespace Quatalia.Plugins
         {
             public int CompleteCallbackId { get; set; }
             public int StreamId { get; set; }
+            public SoundEffectInstance Instance { get; set; }
+            public bool Playing { get; set; }
 
             public stream(int streamid)
             {
-
+                StreamId = streamid;
+                CompleteCallbackId = -1;
             }
         }
 
@@ -51,13 +58,18 @@ namespace Quatalia.Plugins
 
         private SoundEffect cacheSound(string soundName)
         {
-
+            if (sounds.ContainsKey(soundName))
+            {
+                FrameworkDispatcher.Update();
+                return sounds[soundName];
+            }
 
             try
             {
                 System.IO.Stream stream = TitleContainer.OpenStream("App/" + Config.ACTIVEPROJECT + "/sounds/" + soundName);
                 SoundEffect result = SoundEffect.FromStream(stream);
                 FrameworkDispatcher.Update();
+                sounds[soundName] = result;
                 return result;
             }
             catch (Exception)
@@ -66,6 +78,26 @@ namespace Quatalia.Plugins
             }
 
             return null;
+        }
+
+        /// <summary>
+        /// Polls the played streams; one that has stopped by itself calls its completion callback.
+        /// </summary>
+        private void checkStreams(object state)
+        {
+            Deployment.Current.Dispatcher.BeginInvoke(() =>
+            {
+                foreach (stream str in streams.Values)
+                {
+                    if (str.Playing && str.Instance.State == SoundState.Stopped)
+                    {
+                        str.Playing = false;
+                        JContainer obj = new JObject();
+                        obj["STREAMID"] = str.StreamId;
+                        callCallback(str.CompleteCallbackId, obj);
+                    }
+                }
+            });
         }
 
         public override void callFunction(string name, Newtonsoft.Json.Linq.JContainer parameters)
@@ -94,12 +126,26 @@ namespace Quatalia.Plugins
             }
             else if (name == "releaseSounds")
             {
-
+                sounds.Clear();
             }
             else if (name == "createStream")
             {
                 string soundName = (string)(parameters as JObject)["name"];
                 int callbackid = (int)(parameters as JObject)["callbackid"];
+                SoundEffect snd = cacheSound(soundName);
+                int streamid = INVALID_STREAM;
+
+                if (snd != null)
+                {
+                    stream str = new stream(nextStreamId++);
+                    str.Instance = snd.CreateInstance();
+                    streams.Add(str.StreamId, str);
+                    streamid = str.StreamId;
+                }
+
+                JContainer obj = new JObject();
+                obj["STREAMID"] = streamid;
+                callCallback(callbackid, obj);
             }
             else if (name == "setStreamCompletionCallback")
             {
@@ -118,7 +164,7 @@ namespace Quatalia.Plugins
                 stream str = getStream(streamid);
                 if (str != null)
                 {
-
+                    str.Instance.Volume = volume;
                 }
             }
             else if (name == "playStream")
@@ -127,7 +173,13 @@ namespace Quatalia.Plugins
                 stream str = getStream(streamid);
                 if (str != null)
                 {
+                    str.Instance.Play();
+                    str.Playing = true;
 
+                    if (completionTimer == null)
+                    {
+                        completionTimer = new Timer(checkStreams, null, 100, 100);
+                    }
                 }
             }
             else if (name == "pauseStream")
@@ -136,7 +188,8 @@ namespace Quatalia.Plugins
                 stream str = getStream(streamid);
                 if (str != null)
                 {
-
+                    str.Instance.Pause();
+                    str.Playing = false;
                 }
             }
             else if (name == "stopStream")
@@ -145,7 +198,8 @@ namespace Quatalia.Plugins
                 stream str = getStream(streamid);
                 if (str != null)
                 {
-
+                    str.Instance.Stop();
+                    str.Playing = false;
                 }
             }
             else if (name == "releaseStream")
@@ -154,13 +208,17 @@ namespace Quatalia.Plugins
                 stream str = getStream(streamid);
                 if (str != null)
                 {
+                    str.Instance.Dispose();
                     streams.Remove(streamid);
                 }
             }
             else if (name == "releaseStreams")
             {
-                
-
+                foreach (stream str in streams.Values)
+                {
+                    str.Instance.Dispose();
+                }
+                streams.Clear();
             }
         }
     }
