@@ -36,7 +36,11 @@ public static class Phone
     /// <summary>Creates the app and shows its main page; false when the app ended.</summary>
     public static bool Start()
     {
-        return Guarded(() => new App().RootFrame.Navigate(new Uri("/MainPage.xaml", UriKind.Relative)) || true);
+        return Guarded(() =>
+        {
+            new App().RootFrame.Navigate(new Uri("/MainPage.xaml", UriKind.Relative));
+            return true;
+        });
     }
 
     /// <summary>Hands the app one typed line; false when the app ended.</summary>
