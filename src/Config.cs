@@ -162,7 +162,7 @@ namespace Quatalia
         
         private void ReadProjectSettings(string uri)
         {
-			XmlReader reader;
+			XmlReader reader = null;
             
             try
             {
@@ -189,11 +189,16 @@ namespace Quatalia
             {
             	App.showError(e.Message);
             }
+            finally
+            {
+            	if (reader != null)
+            		reader.Close();
+            }
         }
         
         private void ReadProjectList(string uri)
         {
-			XmlReader reader;
+			XmlReader reader = null;
             
             try
             {
@@ -214,6 +219,10 @@ namespace Quatalia
 	            			}
 	            			reader.Skip();
 	            		}
+	            		else if (reader.NodeType == XmlNodeType.EndElement && reader.Name == "projects")
+	            		{
+	            			break;
+	            		}
 					}
 				}
 				reader.Close();
@@ -222,11 +231,16 @@ namespace Quatalia
             {
             	App.showError(e.Message);
             }
+            finally
+            {
+            	if (reader != null)
+            		reader.Close();
+            }
         }
         
         private void ReadActiveProject(string uri)
         {
-			XmlReader reader;
+			XmlReader reader = null;
             
             try
             {
@@ -252,6 +266,11 @@ namespace Quatalia
             catch(Exception e)
             {
             	App.showError(e.Message);
+            }
+            finally
+            {
+            	if (reader != null)
+            		reader.Close();
             }
         }
     }

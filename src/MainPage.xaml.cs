@@ -182,6 +182,11 @@ namespace Quatalia
 				Instance.Dispatcher.BeginInvoke(() =>
 				{
 					MainPage p = Instance;
+					// Checked again here: the other timer's removal may have run since the check above.
+					if (p == null || p.splash == null)
+					{
+						return;
+					}
 					
 					p.webView.Opacity = 1;
 					p.splash.Opacity = 0;

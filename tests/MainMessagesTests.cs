@@ -26,7 +26,12 @@ public class MainMessagesTests : PhoneTest
     {
         Start();
         MainPage page = Page;
-        Type(Message("main", "hidesplashscreen"));
+        lock (System.Windows.Threading.Dispatcher.Gate)
+        {
+            // Both timers fire and find the splash before either removal runs.
+            Type(Message("main", "hidesplashscreen"), Message("main", "hidesplashscreen"));
+            Thread.Sleep(1500);
+        }
         Assert.True(SpinWait.SpinUntil(() => { lock (System.Windows.Threading.Dispatcher.Gate) return page.splash2 == null; }, 5000));
 
         Type(Message("main", "hidesplashscreen"));

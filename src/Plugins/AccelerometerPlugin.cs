@@ -32,11 +32,11 @@ namespace Quatalia.Plugins
 
         private void start(int callbackid)
         {
+            this.callbackid = callbackid;
             if (accelerometer == null)
             {
                 accelerometer = new Accelerometer();
                 accelerometer.ReadingChanged += new EventHandler<AccelerometerReadingEventArgs>(accelerometer_ReadingChanged);
-                this.callbackid = callbackid;
 
                 try
                 {

@@ -66,11 +66,13 @@ namespace Quatalia.Plugins
 
             try
             {
-                System.IO.Stream stream = TitleContainer.OpenStream("App/" + Config.ACTIVEPROJECT + "/sounds/" + soundName);
-                SoundEffect result = SoundEffect.FromStream(stream);
-                FrameworkDispatcher.Update();
-                sounds[soundName] = result;
-                return result;
+                using (System.IO.Stream stream = TitleContainer.OpenStream("App/" + Config.ACTIVEPROJECT + "/sounds/" + soundName))
+                {
+                    SoundEffect result = SoundEffect.FromStream(stream);
+                    FrameworkDispatcher.Update();
+                    sounds[soundName] = result;
+                    return result;
+                }
             }
             catch (Exception)
             {

@@ -148,10 +148,10 @@ namespace System.Windows.Threading
         /// <summary>Host hook: held while the host hands the app a typed line, so page code runs on one thread at a time.</summary>
         public static readonly object Gate = new object();
 
+        /// <summary>Queues the action, which runs later under Gate.</summary>
         public void BeginInvoke(Action a)
         {
-            lock (Gate)
-                a();
+            System.Threading.ThreadPool.QueueUserWorkItem(_ => { lock (Gate) a(); });
         }
     }
 }
