@@ -55,8 +55,8 @@ namespace Quatalia
 		/// false.
 		/// </summary>
 		private Dictionary<int, bool> keysHandled = new Dictionary<int, bool>();
-		private Timer t1;
-		private Timer t2;
+		private Timer splashFallbackTimer;
+		private Timer splashHideTimer;
 		
         // Constructor
         public MainPage()
@@ -164,8 +164,8 @@ namespace Quatalia
 			
 			// As a fallback the splash is removed after 10 seconds, even if the page never sends
 			// hidesplashscreen; a period of 0 makes the timer fire once.
-			t1 = new Timer(removeSplashScreen);
-	        t1.Change(10000, 0);
+			splashFallbackTimer = new Timer(removeSplashScreen);
+	        splashFallbackTimer.Change(10000, 0);
 		}
 		
 		private void removeSplashScreen(object state)
@@ -199,8 +199,8 @@ namespace Quatalia
 					p.canvas.Children.RemoveAt(1);
 					p.splash2 = null;
 					
-					p.t1 = null;
-					p.t2 = null;
+					p.splashFallbackTimer = null;
+					p.splashHideTimer = null;
 				});
 			}
 		}
@@ -226,7 +226,7 @@ namespace Quatalia
 		            // the platform name followed directly by the OS version. Each property read is
 		            // guarded on its own, so a failure drops only that part.
 		            string deviceinfo = "";
-		            string devicedentity = "";
+		            string deviceidentity = "";
 					
 					OperatingSystem os = System.Environment.OSVersion;
 		            
@@ -268,7 +268,7 @@ namespace Quatalia
 		            	{
 		            		// The identity is the MD5Core hash string of the device unique id
 		            		// bytes, or stays empty if that property is unavailable.
-		            		devicedentity = MD5Core.GetHashString(o as byte[]);
+		            		deviceidentity = MD5Core.GetHashString(o as byte[]);
 		            	}
 		            }
 		            catch (Exception ex)
@@ -277,14 +277,14 @@ namespace Quatalia
 		            }
 				
 					// Set device information
-					callJavaScript("quatalia_set_deviceinformation", new string[] {deviceinfo, devicedentity});
+					callJavaScript("quatalia_set_deviceinformation", new string[] {deviceinfo, deviceidentity});
 				}
 				else if (command == "hidesplashscreen")
 				{
 					// A 1 second delay; whichever of this timer and the 10 second timer fires
 					// first removes the splash.
-					t2 = new Timer(removeSplashScreen);
-	       			t2.Change(1000, 0);
+					splashHideTimer = new Timer(removeSplashScreen);
+	       			splashHideTimer.Change(1000, 0);
 				}
 				else if (command == "SpecialKeyDownHandled" || command == "SpecialKeyUpHandled")
 				{
