@@ -149,13 +149,11 @@ namespace Quatalia
 			// .../demo/index_wp.html?quatalianative=1.
 			if (Config.DEBUG && datapath.Length > 0)
 			{
-				Uri uri;
-				uri = new Uri(datapath + Config.ACTIVEPROJECT + "/index_wp.html?quatalianative=1", UriKind.Absolute);
+				Uri uri = new Uri(datapath + Config.ACTIVEPROJECT + "/index_wp.html?quatalianative=1", UriKind.Absolute);
 				webView.Navigate(uri);
 			}
 			else
 			{
-				IsolatedStorageFile root = IsolatedStorageFile.GetUserStoreForApplication();
 				// The relative URI App/<project>/index_wp.html is resolved by the WebBrowser
 				// control against isolated storage.
 				Uri uri = new Uri("App" + "/" + Config.ACTIVEPROJECT + "/index_wp.html", UriKind.Relative);
@@ -219,7 +217,6 @@ namespace Quatalia
 			
 			if (module == "main")
 			{
-			    IsolatedStorageFile root = IsolatedStorageFile.GetUserStoreForApplication();
 				if (command == "init")
 				{
 		            // deviceinfo becomes the manufacturer, a space, the device name, a space, then

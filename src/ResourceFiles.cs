@@ -179,8 +179,7 @@ namespace Quatalia
         {
             try
             {
-                System.Windows.Resources.StreamResourceInfo sri;
-                sri = Application.GetResourceStream(new Uri(fileName, UriKind.Relative));
+                System.Windows.Resources.StreamResourceInfo sri = Application.GetResourceStream(new Uri(fileName, UriKind.Relative));
 
                 using (BinaryReader br = new BinaryReader(sri.Stream))
                 {

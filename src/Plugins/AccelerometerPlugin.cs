@@ -56,11 +56,7 @@ namespace Quatalia.Plugins
 
             if (skipSecondStep == 0)
             {
-                double x = e.X;
-                double y = e.Y;
-                double z = e.Z;
-
-                callCallback(callbackid, new JObject(new JProperty("X", x), new JProperty("Y", y), new JProperty("Z", z)));
+                callCallback(callbackid, new JObject(new JProperty("X", e.X), new JProperty("Y", e.Y), new JProperty("Z", e.Z)));
             }
         }
 
