@@ -78,7 +78,7 @@ namespace Quatalia.Plugins
 
             if (name == "start")
             {
-                int callbackid = (int)(parameters as JObject)["callbackid"];
+                int callbackid = (int)parameters["callbackid"];
                 start(callbackid);
             }else if (name == "stop")
             {

@@ -54,7 +54,7 @@ namespace Quatalia.Plugins
 
             if (name == "start")
             {
-                adId = (string)(parameters as JObject)["publisherid"];
+                adId = (string)parameters["publisherid"];
                 createAdControl();
             }
             else if (name == "show")
@@ -94,7 +94,7 @@ namespace Quatalia.Plugins
             
                 if (AdControl != null)
                 {
-                    string keyword = (string)(parameters as JObject)["keyword"];
+                    string keyword = (string)parameters["keyword"];
                     AdControl.Keywords.Add(keyword);
                 }
             }

@@ -26,11 +26,11 @@ namespace Quatalia.Plugins
             {
                 MessageBoxButton mbButton = MessageBoxButton.OK;
 
-                int callbackid = (int)(parameters as JObject)["callbackid"];
-                string title = (string)(parameters as JObject)["title"];
-                string message = (string)(parameters as JObject)["message"];
-                string firstButtonText = (string)(parameters as JObject)["firstbuttontext"];
-                string secondButtonText = (string)(parameters as JObject)["secondbuttontext"];
+                int callbackid = (int)parameters["callbackid"];
+                string title = (string)parameters["title"];
+                string message = (string)parameters["message"];
+                string firstButtonText = (string)parameters["firstbuttontext"];
+                string secondButtonText = (string)parameters["secondbuttontext"];
 
                 if (name == "QuestionBox")
                 {

@@ -107,14 +107,14 @@ namespace Quatalia.Plugins
 
             if (name == "cacheSound")
             {
-                string soundName = (string)(parameters as JObject)["name"];
+                string soundName = (string)parameters["name"];
                 cacheSound(soundName);
             }
             else if (name == "startSound")
             {
                 
-                string soundName = (string)(parameters as JObject)["name"];
-                float volume = (float)(parameters as JObject)["volume"];
+                string soundName = (string)parameters["name"];
+                float volume = (float)parameters["volume"];
 
                 SoundEffect snd = cacheSound(soundName);
 
@@ -132,8 +132,8 @@ namespace Quatalia.Plugins
             }
             else if (name == "createStream")
             {
-                string soundName = (string)(parameters as JObject)["name"];
-                int callbackid = (int)(parameters as JObject)["callbackid"];
+                string soundName = (string)parameters["name"];
+                int callbackid = (int)parameters["callbackid"];
                 SoundEffect snd = cacheSound(soundName);
                 int streamid = INVALID_STREAM;
 
@@ -151,8 +151,8 @@ namespace Quatalia.Plugins
             }
             else if (name == "setStreamCompletionCallback")
             {
-                int streamid = (int)(parameters as JObject)["streamid"];
-                int callbackid = (int)(parameters as JObject)["callbackid"];
+                int streamid = (int)parameters["streamid"];
+                int callbackid = (int)parameters["callbackid"];
                 stream str = getStream(streamid);
                 if (str != null)
                 {
@@ -161,8 +161,8 @@ namespace Quatalia.Plugins
             }
             else if (name == "setStreamVolume")
             {
-                int streamid = (int)(parameters as JObject)["streamid"];
-                float volume = (float)(parameters as JObject)["volume"];
+                int streamid = (int)parameters["streamid"];
+                float volume = (float)parameters["volume"];
                 stream str = getStream(streamid);
                 if (str != null)
                 {
@@ -171,7 +171,7 @@ namespace Quatalia.Plugins
             }
             else if (name == "playStream")
             {
-                int streamid = (int)(parameters as JObject)["streamid"];
+                int streamid = (int)parameters["streamid"];
                 stream str = getStream(streamid);
                 if (str != null)
                 {
@@ -186,7 +186,7 @@ namespace Quatalia.Plugins
             }
             else if (name == "pauseStream")
             {
-                int streamid = (int)(parameters as JObject)["streamid"];
+                int streamid = (int)parameters["streamid"];
                 stream str = getStream(streamid);
                 if (str != null)
                 {
@@ -196,7 +196,7 @@ namespace Quatalia.Plugins
             }
             else if (name == "stopStream")
             {
-                int streamid = (int)(parameters as JObject)["streamid"];
+                int streamid = (int)parameters["streamid"];
                 stream str = getStream(streamid);
                 if (str != null)
                 {
@@ -206,7 +206,7 @@ namespace Quatalia.Plugins
             }
             else if (name == "releaseStream")
             {
-                int streamid = (int)(parameters as JObject)["streamid"];
+                int streamid = (int)parameters["streamid"];
                 stream str = getStream(streamid);
                 if (str != null)
                 {

@@ -49,7 +49,7 @@ namespace Quatalia.Plugins
                 BinaryWriter writer = new BinaryWriter(isoStore.OpenFile(storageFile, FileMode.Create));
                 try
                 {
-                    string storage = (string)(parameters as JObject)["storage"];
+                    string storage = (string)parameters["storage"];
                     writer.Write(storage);
                 }
                 finally

@@ -31,7 +31,7 @@ namespace Quatalia.Plugins
 
                  try
                  {
-                     int duration = (int)(parameters as JObject)["duration"];
+                     int duration = (int)parameters["duration"];
 
                      if (vibrate != null)
                      {
